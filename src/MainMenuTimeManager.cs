@@ -58,7 +58,7 @@ public class MainMenuTimeManager : MonoBehaviour
         {
             StartCoroutine(waitForSwitch1());
         }
-        else if (nextPeriod == TimePeriods.Period1 && timeChangedType == TimeChangeType.BackWards)
+        else if (nextPeriod == TimePeriods.Period1 && timeChangedType == TimeChangeType.Backwards)
         {
             StartCoroutine(waitForSwitch2());
         }

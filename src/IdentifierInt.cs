@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class IdentifierInt : MonoBehaviour
+{
+    public int Identifier;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class VoxelDieEffect : MonoBehaviour
+{
+    public TimePeriods periodToDie = TimePeriods.Period4;
+}
