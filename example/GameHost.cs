@@ -65,10 +65,10 @@ public class GameHost
                 Wait(Number(words[1]));
                 break;
             case "key":
-                Press(Key(words[1]), FrameTime);
+                Press(Keys(words[1]), FrameTime);
                 break;
             case "hold":
-                Press(Key(words[1]), Number(words[2]));
+                Press(Keys(words[1]), Number(words[2]));
                 break;
             case "mouse":
                 // The motor turns in the physics step after the frame that read the mouse, so the
@@ -130,16 +130,19 @@ public class GameHost
         return float.Parse(text, CultureInfo.InvariantCulture);
     }
 
-    static KeyCode Key(string name)
+    // KEY, or KEY+KEY for keys held together.
+    static KeyCode[] Keys(string names)
     {
-        return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+        return names.Split('+').Select(name => (KeyCode)Enum.Parse(typeof(KeyCode), name, true)).ToArray();
     }
 
-    void Press(KeyCode key, float seconds)
+    void Press(KeyCode[] keys, float seconds)
     {
-        EngineHost.SetKey(key, true);
+        foreach (KeyCode key in keys)
+            EngineHost.SetKey(key, true);
         Wait(Math.Max(seconds, FrameTime));
-        EngineHost.SetKey(key, false);
+        foreach (KeyCode key in keys)
+            EngineHost.SetKey(key, false);
     }
 
     /// <summary>

@@ -59,6 +59,11 @@ public sealed class Play : IDisposable
         return Find(path).GetComponent<T>();
     }
 
+    public static void Near(Vector3 expected, Vector3 actual)
+    {
+        Assert.True((expected - actual).magnitude < 0.01f, "expected " + expected + ", was " + actual);
+    }
+
     public bool Logged(string text)
     {
         return Log.Exists(l => l.Contains(text));
