@@ -31,7 +31,7 @@ public static class Scenes
         Prefab("Other/GameStartChecker", BuildGameStartChecker);
         Prefab("Other/AudioManager", BuildAudioManager);
         Prefab("Other/KeybindController", BuildKeybindController);
-        Prefab("Other/ItemRenderer", () => Make<Camera>("ItemRendererCamera", Make("ItemRenderer")).transform.parent.gameObject);
+        Prefab("Other/ItemRenderer", BuildItemRenderer);
         Prefab("UI/SpawnCanvas", () => Fading("SpawnCanvas", 5f));
         Prefab("UI/MainMenuCanvasFadeIn", () => Fading("MainMenuCanvasFadeIn", 3f));
         Prefab("UI/LevelSelectVoxel", BuildLevelSelectVoxel);
@@ -48,7 +48,7 @@ public static class Scenes
 
     static void Prefab(string path, System.Func<GameObject> build)
     {
-        EngineHost.RegisterPrefab(path, () => build());
+        EngineHost.RegisterPrefab(path, build);
     }
 
     static GameObject Make(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0)
@@ -239,6 +239,13 @@ public static class Scenes
         holder.centerItemAmount = Make<Text>("CenterAmount", holder.itemPanel);
         holder.rightItemAmount = Make<Text>("RightAmount", holder.itemPanel);
         holder.rendererParent = Make("Renderers", go, 0, -100, 0);
+        return go;
+    }
+
+    static GameObject BuildItemRenderer()
+    {
+        GameObject go = Make("ItemRenderer");
+        Make<Camera>("ItemRendererCamera", go);
         return go;
     }
 

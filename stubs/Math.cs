@@ -40,7 +40,6 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator *(float d, Vector3 a) { return a * d; }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
@@ -134,9 +133,10 @@ namespace UnityEngine
         {
             get
             {
-                double sx = Math.Clamp(2.0 * (w * x - y * z), -1.0, 1.0);
-                double ex = Math.Asin(sx);
-                double ey = Math.Atan2(2.0 * (w * y + x * z), 1.0 - 2.0 * (x * x + y * y));
+                double sy = 2.0 * (w * y + x * z);
+                double cy = 1.0 - 2.0 * (x * x + y * y);
+                double ex = Math.Atan2(2.0 * (w * x - y * z), Math.Sqrt(sy * sy + cy * cy));
+                double ey = Math.Atan2(sy, cy);
                 double ez = Math.Atan2(2.0 * (w * z + x * y), 1.0 - 2.0 * (x * x + z * z));
                 return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
             }
