@@ -19,8 +19,8 @@ public static class Scenes
     {
         EngineHost.RegisterScene("InitialLoad", BuildInitialLoad);
         EngineHost.RegisterScene("MainMenu", BuildMainMenu);
-        EngineHost.RegisterScene("Level1", () => BuildLevel("1", TimePeriods.Period1));
-        EngineHost.RegisterScene("Level2", () => BuildLevel("2", TimePeriods.Period2));
+        EngineHost.RegisterScene("Level1", () => BuildLevel("1", TimePeriods.Period1, AnimateType.Bob));
+        EngineHost.RegisterScene("Level2", () => BuildLevel("2", TimePeriods.Period2, AnimateType.Spin));
         EngineHost.RegisterScene("Benchmark03", () => Make("Benchmark").AddComponent<TMPro.Examples.Benchmark03>());
 
         Prefab("Other/Player", BuildPlayer);
@@ -92,7 +92,7 @@ public static class Scenes
 
     // ---- Level scenes ----
 
-    static void BuildLevel(string id, TimePeriods startPeriod)
+    static void BuildLevel(string id, TimePeriods startPeriod, AnimateType pickupAnimation)
     {
         LevelSpawner spawner = Make<LevelSpawner>("LevelSpawner");
         spawner.LevelID = id;
@@ -116,15 +116,20 @@ public static class Scenes
         seeded.falls = true;
         Dirt(Block("DirtBlock", -1, 0, 1, VoxelBlockType.Dirt), VoxelBlockType.HedgeOne);
 
-        VoxelBlock falling = Block("FallingBlock", 0, 0, 3, VoxelBlockType.Grass);
-        falling.canFall = true;
+        VoxelBlock falling = Falling("FallingBlock", 0, 3);
         falling.forceFall = true;
         falling.periodToForceFall = TimePeriods.Period3;
-        falling.boxColliderToEnableAndDisable = falling.GetComponent<BoxCollider>();
-        Box(falling.gameObject, new Vector3(0, 0.6f, 0), new Vector3(0.9f, 0.2f, 0.9f), true);
+        Falling("PlainFallingBlock", -3, 0);
+
+        GameObject goal = Make("Goal", null, 2, 1, 3);
+        Box(goal, Vector3.zero, Vector3.one, true);
+        goal.AddComponent<LevelFinishTrigger>();
+        GameObject outOfBounds = Make("OutOfBounds", null, 0, -10, 0);
+        Box(outOfBounds, Vector3.zero, new Vector3(100, 1, 100), true);
+        outOfBounds.AddComponent<OutOfBoundsTrigger>();
 
         GameObject rotaty = Make("RotatyController");
-        rotaty.AddComponent<RotatyController>();
+        rotaty.AddComponent<RotatyController>().animationToUseForItems = pickupAnimation;
         GameObject pickup = Make("SeedPickup", rotaty, 0, 2f, 1.5f);
         pickup.tag = "ItemPickup";
         Box(pickup, Vector3.zero, new Vector3(0.5f, 0.5f, 0.5f), true);
@@ -148,6 +153,16 @@ public static class Scenes
         VoxelBlock block = go.AddComponent<VoxelBlock>();
         block.BlockType = type;
         block.model = Painted("Model", go, Brown).transform;
+        return block;
+    }
+
+    // A block that falls when the player steps onto its top.
+    static VoxelBlock Falling(string name, float x, float z)
+    {
+        VoxelBlock block = Block(name, x, 0, z, VoxelBlockType.Grass);
+        block.canFall = true;
+        block.boxColliderToEnableAndDisable = block.GetComponent<BoxCollider>();
+        Box(block.gameObject, new Vector3(0, 0.6f, 0), new Vector3(0.9f, 0.2f, 0.9f), true);
         return block;
     }
 
@@ -326,7 +341,7 @@ public static class Scenes
         ui.titleAnimator = Make<Animator>("Title", canvas);
         ui.titleAnimator.AddStateBehaviour("appear", new TitleTextScript { boolName = "exists", valueToSet = true });
         ui.titleAnimator.AddStateBehaviour("hide", new TitleTextScript { boolName = "exists", valueToSet = false });
-        ui.thingsToEnable = new List<GameObject> { Make("MenuMusic", canvas) };
+        ui.thingsToEnable = new List<GameObject> { Make("MenuMusic", canvas), ui.titleAnimator.gameObject };
         ui.introAnimationRequirements = new List<GameObject> { Make("IntroOverlay", canvas) };
         ui.blurGO = Make("Blur", canvas);
         ui.blurMat = new Material();

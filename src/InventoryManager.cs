@@ -23,6 +23,11 @@ public class InventoryItem
     {
         return Util.getItemIcon(ItemIconName);
     }
+
+    public InventoryItem Copy()
+    {
+        return (InventoryItem)MemberwiseClone();
+    }
 }
 
 public class InventoryManager : MonoBehaviour
@@ -74,9 +79,8 @@ public class InventoryManager : MonoBehaviour
 
         foreach (InventoryItem item in startingItems)
         {
-            // Adds the same item objects, not copies, so later amount changes also alter the
-            // entries in startingItems.
-            currentInventory.Add(item);
+            // Copies, so later amount changes leave startingItems as they were.
+            currentInventory.Add(item.Copy());
         }
 
         if (inventoryUpdatedEvent != null)
@@ -123,7 +127,7 @@ public class InventoryManager : MonoBehaviour
             }
         }
         else
-            currentInventory.Add(item);
+            currentInventory.Add(item.Copy());
 
         if (inventoryUpdatedEvent != null)
             inventoryUpdatedEvent();

@@ -76,7 +76,7 @@ public class LevelData : MonoBehaviour
         {
             if (info.LevelSceneName == SceneManager.GetActiveScene().name)
             {
-                if (count + 1 < levelInfo.Count)
+                if (count + 1 < levelInfo.Count && !levelInfo[count + 1].comingSoon)
                 {
                     nextExist = true;
                     Debug.Log("Has next level true, name: " + levelInfo[count + 1].LevelName);

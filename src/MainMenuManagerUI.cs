@@ -300,6 +300,10 @@ public class MainMenuManagerUI : MonoBehaviour
     {
         
         optionsChangesMadePanel.SetActive(false);
+        if (currentMenu == OptionsMenus.Controls)
+        {
+            InputManager.Instance.runtimeKeyBindInfoList = oldList;
+        }
         switch (menuToGoTo)
         {
             case OptionsMenus.Video:

@@ -38,6 +38,14 @@ public class TimeManager : MonoBehaviour
         }
     }
 
+    void Start()
+    {
+        if (LevelSpawner.Instance != null && MainMenuManagerUI.Instance != null)
+        {
+            MainMenuManagerUI.Instance.SetTimeChangingText(currentPeriod.ToString());
+        }
+    }
+
     /// <summary>
     /// Queues a step only while the queued steps end within Period1..Period4.
     /// </summary>

@@ -21,6 +21,11 @@ public class LevelTests
             play.Do("wait 5");
             Play.Near(new Vector3(0, 0.5f, 0), play.Find("Player(Clone)").transform.position);
             Assert.True(play.Find("Player(Clone)/TimeWarper").activeSelf);
+            Assert.NotEqual(0f, play.Find("RotatyController/SeedPickup").transform.localEulerAngles.y);
+
+            play.Do("key Escape", "call MenuCanvas ExitToMenuButtonPressed", "wait 1", "call MenuCanvas CampaignButtonPressed", "wait 3", "point 960 540", "key Mouse0", "wait 4");
+            Assert.Equal("Level1", SceneManager.GetActiveScene().name);
+            Assert.Equal("Period1", play.Get<TextMeshProUGUI>("TimeChangingText").text);
         }
     }
 
@@ -96,11 +101,13 @@ public class LevelTests
             Assert.True(land.getsSeed);
             Assert.Equal(2, InventoryManager.Instance.currentInventory.Count);
 
-            play.Do("call LevelSpawner PlayerOutOfBounds");
-            Play.Near(new Vector3(0, 1, 0), play.Find("Player(Clone)").transform.position);
+            // Off the floor's near edge and down into the volume below.
+            play.Do("hold S 0.5", "wait 2");
+            Play.Near(new Vector3(0, 0.5f, 0), play.Find("Player(Clone)").transform.position);
             Assert.False(land.getsSeed);
             Assert.True(play.Get<FertileLandVoxelBlock>("SeededLand").getsSeed);
             Assert.Equal(new[] { "Red Mushroom" }, InventoryManager.Instance.currentInventory.Select(i => i.ItemName));
+            Assert.Equal(2, InventoryManager.Instance.getItem("Red Mushroom").amount);
         }
     }
 
@@ -109,7 +116,8 @@ public class LevelTests
     {
         using (Play play = new Play())
         {
-            play.ToMenu().ToLevel().Do("call LevelSpawner FinishedLevel", "wait 0.2");
+            // Into the goal, in the floor's far corner.
+            play.ToMenu().ToLevel().Do("hold D 0.4", "hold W 0.6", "wait 0.2");
             Assert.True(play.Find("LevelCompletePanel").activeSelf);
             Assert.Equal(1, PlayerPrefs.GetInt("[LEVELCOMPLETED:Spring Meadow]"));
             Assert.True(play.Get<UnityEngine.UI.Button>("NextLevelButton").interactable);
@@ -118,7 +126,7 @@ public class LevelTests
             play.Do("click NextLevelButton", "wait 1");
             Assert.Equal("Level2", SceneManager.GetActiveScene().name);
 
-            play.Do("wait 5", "call LevelSpawner FinishedLevel", "wait 0.2", "call MenuCanvas MainMenuLevelCompleteButtonPressed", "wait 1", "call MenuCanvas CampaignButtonPressed", "wait 3");
+            play.Do("wait 5", "hold D 0.4", "hold W 0.6", "wait 0.2", "call MenuCanvas MainMenuLevelCompleteButtonPressed", "wait 1", "call MenuCanvas CampaignButtonPressed", "wait 3");
             Assert.True(play.Find("CompletedTick").activeSelf);
             Assert.True(play.Get<Animator>("Spring Meadow:LevelSelectVoxel/Grass").GetBool("GrowGrass"));
         }
@@ -131,9 +139,9 @@ public class LevelTests
         {
             play.ToMenu().ToLevel("RightArrowButtonPressed").Do("call LevelSpawner FinishedLevel", "wait 0.2");
             Assert.Equal(new[] { false, true, false }, LevelData.Instance.levelInfo.Select(l => l.completed));
-            Assert.True(play.Get<UnityEngine.UI.Button>("NextLevelButton").interactable);
+            Assert.False(play.Get<UnityEngine.UI.Button>("NextLevelButton").interactable);
 
-            play.Do("click NextLevelButton", "wait 1");
+            play.Do("call LevelData LoadNextLevel", "wait 1");
             Assert.Equal("Level2", SceneManager.GetActiveScene().name);
 
             play.Start();

@@ -20,6 +20,7 @@ public class MenuTests
 
             play.Do("wait 7");
             Assert.True(play.Find("MenuCanvas/MenuMusic").activeSelf);
+            Assert.True(play.Find("MenuCanvas/Title").activeSelf);
 
             // Back in the menu the intro is skipped: the GameStartChecker says it has played.
             play.ToLevel().Do("call MenuCanvas ExitToMenuButtonPressed", "wait 1");

@@ -110,6 +110,7 @@ public class OptionsTests
             Assert.True(play.Find("ChangesMadePanel").activeSelf);
             play.Do("call MenuCanvas ConfirmSwitchingOptions");
             Assert.True(play.Find("VideoPanel").activeSelf);
+            Assert.Equal(KeyCode.W, InputManager.Instance.GetKeyBind("Move Forward"));
         }
     }
 

@@ -106,11 +106,14 @@ public class WorldTests
             Assert.Equal(4, seeds.amount);
             Assert.Equal(2, InventoryManager.Instance.currentInventory.Count);
 
-            play.Do("wait 3", "key Q", "wait 3.1", "mouse 0 -11.6", "scroll 1", "key Mouse0");
-            Assert.Equal(1, InventoryManager.Instance.getItem("Red Mushroom").amount);
-            play.Do("call LevelSpawner PlayerOutOfBounds", "wait 1", "key Mouse0");
-            Assert.Null(InventoryManager.Instance.getItem("Red Mushroom"));
-            Assert.Empty(InventoryManager.Instance.currentInventory);
+            play.Do("wait 3", "key Q", "wait 3.1", "key Mouse0");
+            Assert.Equal(6, seeds.amount);
+
+            // Planting takes the seed from the inventory, not from the pickup.
+            play.Do("mouse 0 -11.6", "key Mouse0");
+            Assert.True(play.Get<FertileLandVoxelBlock>("FertileLand").getsSeed);
+            Assert.Equal(5, seeds.amount);
+            Assert.Equal(2, play.Get<ItemPickup>("RotatyController/SeedPickup").itemToGive.amount);
         }
     }
 
@@ -197,6 +200,14 @@ public class WorldTests
             Play.Near(new Vector3(0, 0, 3), block.transform.position);
             Assert.True(block.GetComponent<BoxCollider>().enabled);
             Assert.True(block.GetComponentInChildren<MeshRenderer>().enabled);
+
+            // The plain block falls with the player who steps onto it, and is back when they are.
+            GameObject plain = play.Do("hold A 0.6", "wait 1").Find("PlainFallingBlock");
+            Assert.True(plain.transform.position.y < -1);
+            play.Do("wait 2");
+            Play.Near(new Vector3(0, 0.5f, 0), play.Find("Player(Clone)").transform.position);
+            Play.Near(new Vector3(-3, 0, 0), plain.transform.position);
+            Assert.True(plain.GetComponent<BoxCollider>().enabled);
         }
     }
 
