@@ -24,6 +24,8 @@ public class DirtVoxelBlock : MonoBehaviour {
 	void Start()
 	{
 		anim = GetComponentInChildren<Animator>();
+		GameObject grassModel = Util.getGOFromChildrenWithName(gameObject, "UpdatedGrassTileModel");
+		grassTop = Util.getGOFromChildrenWithName(grassModel, "Grass_Top");
 
 		TurnIntoDirt();
 		TimeManager.Instance.TimeChanging += TimePeriodChanging;
@@ -32,9 +34,6 @@ public class DirtVoxelBlock : MonoBehaviour {
 
 		if(foliageSpawnPoint == null)
 			Debug.LogWarning("NO FOLIAGE SPAWNPOINT For Game Object With Name: " + gameObject.name);
-
-		GameObject grassModel = Util.getGOFromChildrenWithName(gameObject, "UpdatedGrassTileModel");
-		grassTop = Util.getGOFromChildrenWithName(grassModel, "Grass_Top");
 	}
 
 	void SetFoliageSpawnPoint()

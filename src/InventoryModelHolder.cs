@@ -86,7 +86,10 @@ public class InventoryModelHolder : MonoBehaviour
 
     public void UpdateVisualsForInventory()
     {
-        // Runs before any rig is made, so only this call's rigs stay under rendererParent.
+        // Runs before any rig is made, so only this call's rigs stay under rendererParent. Their
+        // render textures are destroyed with them.
+        foreach (Camera rendererCamera in rendererParent.GetComponentsInChildren<Camera>())
+            Destroy(rendererCamera.targetTexture);
         Util.DeleteChildGameObject(rendererParent, "NONE");
 
         leftItem = GetItemFromSlot(centerPosition - 1);

@@ -226,7 +226,8 @@ public class LevelSelectManager : MonoBehaviour
     void MoveLeft()
     {        
         // Stops at the end: once the last level is centred, no further left shift is possible.
-        if (levelVisualDataList[levelVisualDataList.Count - 1].currentPosition == 0)
+        // Nothing moves before the voxels are spawned.
+        if (levelVisualDataList.Count == 0 || levelVisualDataList[levelVisualDataList.Count - 1].currentPosition == 0)
         {
             return;
         }
@@ -293,7 +294,8 @@ public class LevelSelectManager : MonoBehaviour
     void MoveRight()
     {
         // Stops at the start: once the first level is centred, no further right shift is possible.
-        if (levelVisualDataList[0].currentPosition == 0)
+        // Nothing moves before the voxels are spawned.
+        if (levelVisualDataList.Count == 0 || levelVisualDataList[0].currentPosition == 0)
         {
             return;
         }

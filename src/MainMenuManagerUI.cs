@@ -303,6 +303,7 @@ public class MainMenuManagerUI : MonoBehaviour
         if (currentMenu == OptionsMenus.Controls)
         {
             InputManager.Instance.runtimeKeyBindInfoList = oldList;
+            SetControlOptions(originalControlSettings);
         }
         switch (menuToGoTo)
         {
@@ -755,16 +756,13 @@ public class MainMenuManagerUI : MonoBehaviour
     public void SetVideoOptions(VideoSettings optionsToSet)
     {
 
-        // Resolution, fullscreen mode, antialiasing and shadows come from optionsToSet, but vsync,
-        // texture limit and anisotropic filtering always come from tempVideoSettings, even when
-        // reverting to originalVideoSettings.
         Screen.SetResolution(optionsToSet.res.width, optionsToSet.res.height, (FullScreenMode)optionsToSet.fullscreenMode, optionsToSet.res.refreshRate);
         QualitySettings.antiAliasing = optionsToSet.AntiAliasing;
         ShadowResolution shadowResolution = (ShadowResolution)optionsToSet.shadowQuality;
         QualitySettings.shadowResolution = shadowResolution;
-        QualitySettings.vSyncCount = tempVideoSettings.vSyncCount;
-        QualitySettings.masterTextureLimit = tempVideoSettings.textureQuality;
-        QualitySettings.anisotropicFiltering = (AnisotropicFiltering) tempVideoSettings.anistropicFilteringQuality;
+        QualitySettings.vSyncCount = optionsToSet.vSyncCount;
+        QualitySettings.masterTextureLimit = optionsToSet.textureQuality;
+        QualitySettings.anisotropicFiltering = (AnisotropicFiltering) optionsToSet.anistropicFilteringQuality;
 
 
         // Only resolution or fullscreen changes set needConfirmation; those are the changes that
@@ -871,11 +869,14 @@ public class MainMenuManagerUI : MonoBehaviour
 
     public void SelectControlOptions(bool resetToDefaultJusthappened=false)
     {
-        originalControlSettings = getControlSettingsStuff();
+        // After a reset to defaults the settings from before it are kept, as oldList is, so
+        // cancelling or discarding the page can write them back.
+        if (!resetToDefaultJusthappened)
+            originalControlSettings = getControlSettingsStuff();
         tempControlSettings = getControlSettingsStuff();
 
-        mouseSensitivitySlider.value = originalControlSettings.mouseSensitivity;
-        mouseFOVSlider.value = originalControlSettings.mouseFOV;
+        mouseSensitivitySlider.value = tempControlSettings.mouseSensitivity;
+        mouseFOVSlider.value = tempControlSettings.mouseFOV;
 
         ResetOptionsPanels();
         controlsPanel.SetActive(true);
@@ -1107,8 +1108,9 @@ public class MainMenuManagerUI : MonoBehaviour
         if(currentMenu == OptionsMenus.Controls)
         {
             // Cancelling from the controls page puts the snapshot back as the runtime list, which
-            // undoes rebinds made on this visit.
+            // undoes rebinds made on this visit, and the mouse settings from before a reset.
             InputManager.Instance.runtimeKeyBindInfoList = oldList;
+            SetControlOptions(originalControlSettings);
         }
     }
 

@@ -85,7 +85,7 @@ public class NotificationController : MonoBehaviour
 
             notificationPanelAnimator.SetTrigger("show");
             // Fade-in length is timeToDisplay clamped to 0.1–4.5 s.
-            StartCoroutine(ChangeColor(textHidden, textOriginal, Mathf.Clamp(4.5f, 0.1f, currentData.timeToDisplay)));
+            StartCoroutine(ChangeColor(textHidden, textOriginal, Mathf.Clamp(currentData.timeToDisplay, 0.1f, 4.5f)));
 
             // Each message takes 0.55 s in, its display time, and 0.55 s out.
             yield return new WaitForSeconds(0.55f);

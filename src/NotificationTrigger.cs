@@ -16,7 +16,7 @@ public class NotificationTrigger : MonoBehaviour {
             {
                 return;
             }
-            used = true;
+            used = oneUse;
 
             // Text is split on '|'; any segment wrapped in angle brackets is a keybind name and is
             // replaced with the bound key in bold.

@@ -167,8 +167,7 @@ public class PlayerClick : MonoBehaviour
                     }
                     else
                     {
-                        // Any other block clears the hover; a ray that hits nothing leaves the
-                        // previous hover state as it was.
+                        // Any other block, or a ray that hits nothing, clears the hover.
                         if (MainMenuManagerUI.Instance != null)
                         {
                             MainMenuManagerUI.Instance.pickupVoxelText.gameObject.SetActive(false);
@@ -184,6 +183,14 @@ public class PlayerClick : MonoBehaviour
                     }
                     hoveringOnPlant = false;
                 }
+            }
+            else
+            {
+                if (MainMenuManagerUI.Instance != null)
+                {
+                    MainMenuManagerUI.Instance.pickupVoxelText.gameObject.SetActive(false);
+                }
+                hoveringOnPlant = false;
             }
         }
 

@@ -37,9 +37,9 @@ public class PlayerController : MonoBehaviour
     {
         motor = GetComponent<PlayerMotor>();
 
-        // A missing key reads as 0, so sensitivity and FOV are 0 until these settings are saved.
-        mouseSensitivity = PlayerPrefs.GetFloat("MouseSensitivity");
-        FOV = PlayerPrefs.GetFloat("MouseFOV");
+        // Until these settings are saved, sensitivity and FOV keep their field defaults.
+        mouseSensitivity = PlayerPrefs.GetFloat("MouseSensitivity", mouseSensitivity);
+        FOV = PlayerPrefs.GetFloat("MouseFOV", FOV);
 
         if (playerCam != null)
         {
@@ -105,7 +105,10 @@ public class PlayerController : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        // Any trigger contact counts as ground and resets the fall measurement.
+        // Any other trigger contact counts as ground and resets the fall measurement.
+        if (other.CompareTag("Player") || other.CompareTag("DontCollide"))
+            return;
+
         isGrounded = true;
         AirStartPos = 0;
         AirPosDif = 0;
@@ -119,8 +122,7 @@ public class PlayerController : MonoBehaviour
 
     private void OnTriggerStay(Collider other)
     {
-        // Player and DontCollide triggers don't keep the player grounded here, though
-        // OnTriggerEnter doesn't filter them.
+        // Player and DontCollide triggers don't keep the player grounded.
         if (other.CompareTag("Player") || other.CompareTag("DontCollide"))
             return;
 

@@ -26,9 +26,8 @@ public class RotatyScript : MonoBehaviour
 
     void BobEvent(float time)
     {
-        // PingPong's range is bobHeight, so the item reaches pointB only when bobHeight is at
-        // least 1.
-        transform.position = Vector3.Lerp(pointA, pointB, Mathf.PingPong(time, RotatyController.Instance.bobHeight));
+        // pointB is already bobHeight above pointA, so the lerp factor runs the whole 0 to 1.
+        transform.position = Vector3.Lerp(pointA, pointB, Mathf.PingPong(time, 1f));
     }
 
     void SpinEvent(float deltaTime)

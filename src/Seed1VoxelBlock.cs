@@ -98,7 +98,9 @@ public class Seed1VoxelBlock : MonoBehaviour
         {
             anim.SetBool("NeedsSecondGrow", true);
         }
-        else if (periodToFall == nextPeriod && timeChangeType == TimeChangeType.Forwards && falls)
+
+        // Checked apart from growing, so a fall period that is also a growth period still falls.
+        if (periodToFall == nextPeriod && timeChangeType == TimeChangeType.Forwards && falls)
         {
             anim.SetTrigger("fall");
         }

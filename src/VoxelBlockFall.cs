@@ -184,8 +184,9 @@ public class VoxelBlockFall : MonoBehaviour
             }
         }
 
-        // Forced falls trigger only moving forward into the set period, not on rewind.
-        if (forceFall && nextPeriod == periodToForceFall && timeChangeType == TimeChangeType.Forwards)
+        // Forced falls trigger only moving forward into the set period, not on rewind, and not
+        // while the block is already falling or fallen, so its start point is kept.
+        if (forceFall && nextPeriod == periodToForceFall && timeChangeType == TimeChangeType.Forwards && !didWeFall)
         {
             StartFall();
         }

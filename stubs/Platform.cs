@@ -109,9 +109,9 @@ namespace UnityEngine
             return TryGet(key, 'i', out string v) ? int.Parse(v, CultureInfo.InvariantCulture) : 0;
         }
 
-        public static float GetFloat(string key)
+        public static float GetFloat(string key, float defaultValue = 0f)
         {
-            return TryGet(key, 'f', out string v) ? float.Parse(v, CultureInfo.InvariantCulture) : 0f;
+            return TryGet(key, 'f', out string v) ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
         }
     }
 

@@ -39,6 +39,10 @@ public class LevelTests
                 Assert.Single(EngineHost.Objects, o => o.name == name);
             Assert.Same(play.Get<TimeManager>("LevelSpawner"), TimeManager.Instance);
             Assert.Equal("Now At Time Period1", play.Get<TextMeshProUGUI>("TimePeriodText").text);
+            // No settings saved yet: the player's own field of view and sensitivity apply.
+            Assert.Equal(60f, play.Get<Camera>("PlayerCamera").fieldOfView);
+            play.Do("mouse 10 0");
+            Assert.Equal(40f, play.Find("Player(Clone)").transform.rotation.eulerAngles.y, 1);
 
             play.Do("call LevelSpawner FinishedLevel", "wait 1");
             Assert.True(play.Logged("[Analytics] LevelComplete Level1 1"));

@@ -29,6 +29,10 @@ public class WorldTests
             Assert.NotNull(play.Find("DirtBlock/FoliageSpawnPoint/HedgeOne(Clone)"));
             Assert.Equal("fall", seed.currentState);
             Assert.Equal(0.3f, play.Find("DirtBlock/UpdatedGrassTileModel/Grass_Top").GetComponent<MeshRenderer>().material.GetColor("_Color").g, 3);
+            // A dirt block that starts in its death period starts without an error.
+            Object.Instantiate(play.Find("DirtBlock"));
+            play.Do("wait 0.1");
+            Assert.False(play.Logged("[Exception]"));
 
             play.Do("key Q", "wait 3", "key Q", "wait 3");
             Assert.Equal(TimePeriods.Period2, TimeManager.Instance.currentPeriod);
@@ -83,9 +87,11 @@ public class WorldTests
             Assert.Equal("2", play.Get<UnityEngine.UI.Text>("CenterAmount").text);
             Assert.True(play.Find("CenterAmount").activeSelf);
 
+            Texture shown = play.Get<UnityEngine.UI.RawImage>("CenterImage").texture;
             play.Do("scroll 1");
             Assert.Equal("Red Mushroom", InventoryManager.Instance.heldItem.ItemName);
             Assert.False(play.Find("LeftImage").activeSelf);
+            Assert.True(shown == null);
             play.Do("scroll 1");
             Assert.Equal("Red Mushroom", InventoryManager.Instance.heldItem.ItemName);
             play.Do("scroll -1");
@@ -134,7 +140,12 @@ public class WorldTests
             Assert.True(play.Find("PickupText").activeSelf);
             Assert.Equal("F To Pickup Plant", play.Get<UnityEngine.UI.Text>("PickupText").text);
 
-            play.Do("key F", "wait 0.1");
+            // Looking up at nothing, the plant is out of reach.
+            play.Do("mouse 0 20", "key F", "wait 0.1");
+            Assert.True(land.getsSeed);
+            Assert.False(play.Find("PickupText").activeSelf);
+
+            play.Do("mouse 0 -20", "wait 0.1", "key F", "wait 0.1");
             Assert.False(land.getsSeed);
             Assert.True(land.RegularTopUnPlanted.activeSelf);
             Assert.Null(GameObject.Find("MushroomOne(Clone)"));
@@ -212,15 +223,45 @@ public class WorldTests
     }
 
     [Fact]
+    public void ForcedFallingBlockThePlayerDroppedReturnsToItsPlace()
+    {
+        using (Play play = new Play("Level1"))
+        {
+            GameObject block = play.Do("wait 6", "key E", "wait 3", "hold W 0.6", "wait 3").Find("FallingBlock");
+            Assert.True(block.transform.position.y < -5);
+            play.Do("key E", "wait 3", "key Q", "wait 3", "key Q", "wait 3.1");
+            Play.Near(new Vector3(0, 0, 3), block.transform.position);
+        }
+    }
+
+    [Fact]
+    public void SeedFallsInItsBigGrowthPeriodAndRisesOnRewind()
+    {
+        using (Play play = new Play("Level1"))
+        {
+            play.Do("wait 6");
+            Seed1VoxelBlock seed = play.Get<Seed1VoxelBlock>("SeededLand/SeedSpawnPoint/SeedOne(Clone)");
+            seed.periodToFall = TimePeriods.Period3;
+            Animator anim = seed.GetComponent<Animator>();
+            play.Do("key E", "wait 3", "key E", "wait 0.1");
+            Assert.True(anim.GetBool("NeedsSecondGrow"));
+            Assert.Equal("fall", anim.currentState);
+            play.Do("wait 3", "key Q", "wait 0.1");
+            Assert.True(anim.GetBool("NeedsToShrinkToMedium"));
+            Assert.Equal("unfall", anim.currentState);
+        }
+    }
+
+    [Fact]
     public void ItemPickupBobs()
     {
         using (Play play = new Play("Level1"))
         {
             float[] heights = new float[6];
             for (int i = 0; i < heights.Length; i++)
-                heights[i] = play.Do("wait 0.1").Find("RotatyController/SeedPickup").transform.position.y;
-            Assert.All(heights, h => Assert.InRange(h, 2f, 2.0626f));
-            Assert.True(heights.Max() - heights.Min() > 0.02f);
+                heights[i] = play.Do("wait 0.2").Find("RotatyController/SeedPickup").transform.position.y;
+            Assert.All(heights, h => Assert.InRange(h, 2f, 2.25f));
+            Assert.True(heights.Max() > 2.24f && heights.Min() < 2.1f);
         }
     }
 }
