@@ -113,14 +113,14 @@ public class InventoryModelHolder : MonoBehaviour
             itemPanel.SetActive(true);
             // Each slot gets its own rig, camera and 256x256 render texture so the three previews
             // don't draw over each other.
-            GameObject amount1 = Instantiate(Util.getOtherPrefab("ItemRenderer"), rendererParent.transform);
+            GameObject itemRenderer1 = Instantiate(Util.getOtherPrefab("ItemRenderer"), rendererParent.transform);
             // Left, centre and right rigs sit at Y offsets 0, 20 and 40 so they don't overlap.
-            amount1.transform.Translate(new Vector3(0, 0, 0));
+            itemRenderer1.transform.Translate(new Vector3(0, 0, 0));
 
             GameObject rendererCamera1 = null;
-            RenderTexture model1 = new RenderTexture(256, 256, 24, RenderTextureFormat.ARGB32);
+            RenderTexture renderTexture1 = new RenderTexture(256, 256, 24, RenderTextureFormat.ARGB32);
 
-            foreach (Transform child in amount1.transform)
+            foreach (Transform child in itemRenderer1.transform)
             {
                 // Found by child name; without a child called "ItemRendererCamera" the image keeps
                 // its previous texture.
@@ -132,12 +132,12 @@ public class InventoryModelHolder : MonoBehaviour
 
             if (rendererCamera1 != null)
             {
-                rendererCamera1.GetComponent<Camera>().targetTexture = model1;
-                leftImage.texture = model1;
+                rendererCamera1.GetComponent<Camera>().targetTexture = renderTexture1;
+                leftImage.texture = renderTexture1;
             }
 
             // Parented to the rig so the model goes away with it on the next redraw.
-            Instantiate(Util.getInventoryIconModel(leftItem.ItemIconName), amount1.transform);
+            Instantiate(Util.getInventoryIconModel(leftItem.ItemIconName), itemRenderer1.transform);
 
             // Counts show only for stacks of 2 or more; a single item shows no number.
             if (leftItem.amount >= 2)
@@ -159,13 +159,13 @@ public class InventoryModelHolder : MonoBehaviour
         if (centerItem != null)
         {
             itemPanel.SetActive(true);
-            GameObject amount2 = Instantiate(Util.getOtherPrefab("ItemRenderer"), rendererParent.transform);
-            amount2.transform.Translate(new Vector3(0, 20, 0));
+            GameObject itemRenderer2 = Instantiate(Util.getOtherPrefab("ItemRenderer"), rendererParent.transform);
+            itemRenderer2.transform.Translate(new Vector3(0, 20, 0));
 
             GameObject rendererCamera2 = null;
-            RenderTexture model2 = new RenderTexture(256, 256, 24, RenderTextureFormat.ARGB32);
+            RenderTexture renderTexture2 = new RenderTexture(256, 256, 24, RenderTextureFormat.ARGB32);
 
-            foreach (Transform child in amount2.transform)
+            foreach (Transform child in itemRenderer2.transform)
             {
                 if (child.name == "ItemRendererCamera")
                 {
@@ -175,11 +175,11 @@ public class InventoryModelHolder : MonoBehaviour
 
             if (rendererCamera2 != null)
             {
-                rendererCamera2.GetComponent<Camera>().targetTexture = model2;
-                centerImage.texture = model2;
+                rendererCamera2.GetComponent<Camera>().targetTexture = renderTexture2;
+                centerImage.texture = renderTexture2;
             }
 
-            Instantiate(Util.getInventoryIconModel(centerItem.ItemIconName), amount2.transform);
+            Instantiate(Util.getInventoryIconModel(centerItem.ItemIconName), itemRenderer2.transform);
 
             if (centerItem.amount >= 2)
             {
@@ -199,13 +199,13 @@ public class InventoryModelHolder : MonoBehaviour
         if (rightItem != null)
         {
             itemPanel.SetActive(true);
-            GameObject amount3 = Instantiate(Util.getOtherPrefab("ItemRenderer"), rendererParent.transform);
-            amount3.transform.Translate(new Vector3(0, 40, 0));
+            GameObject itemRenderer3 = Instantiate(Util.getOtherPrefab("ItemRenderer"), rendererParent.transform);
+            itemRenderer3.transform.Translate(new Vector3(0, 40, 0));
 
             GameObject rendererCamera3 = null;
-            RenderTexture model3 = new RenderTexture(256, 256, 24, RenderTextureFormat.ARGB32);
+            RenderTexture renderTexture3 = new RenderTexture(256, 256, 24, RenderTextureFormat.ARGB32);
 
-            foreach (Transform child in amount3.transform)
+            foreach (Transform child in itemRenderer3.transform)
             {
                 if (child.name == "ItemRendererCamera")
                 {
@@ -215,11 +215,11 @@ public class InventoryModelHolder : MonoBehaviour
 
             if (rendererCamera3 != null)
             {
-                rendererCamera3.GetComponent<Camera>().targetTexture = model3;
-                rightImage.texture = model3;
+                rendererCamera3.GetComponent<Camera>().targetTexture = renderTexture3;
+                rightImage.texture = renderTexture3;
             }
 
-            Instantiate(Util.getInventoryIconModel(rightItem.ItemIconName), amount3.transform);
+            Instantiate(Util.getInventoryIconModel(rightItem.ItemIconName), itemRenderer3.transform);
 
             if (rightItem.amount >= 2)
             {

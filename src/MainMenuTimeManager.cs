@@ -56,11 +56,11 @@ public class MainMenuTimeManager : MonoBehaviour
         // timeInBetweenChangingToReverse seconds.
         if (nextPeriod == TimePeriods.Period4 && timeChangedType == TimeChangeType.Forwards)
         {
-            StartCoroutine(waitForSwitch1());
+            StartCoroutine(waitForSwitchToBackwards());
         }
         else if (nextPeriod == TimePeriods.Period1 && timeChangedType == TimeChangeType.Backwards)
         {
-            StartCoroutine(waitForSwitch2());
+            StartCoroutine(waitForSwitchToForwards());
         }
 
         // While paused, a menu that reaches Period4 is returned after 3.5 s, bypassing the pause
@@ -69,25 +69,25 @@ public class MainMenuTimeManager : MonoBehaviour
         {
             TimeManager.Instance.directionToGo = 0;
 
-            StartCoroutine(pickMe());
+            StartCoroutine(waitToLeavePeriod4());
         }
 
     }
 
-    IEnumerator pickMe()
+    IEnumerator waitToLeavePeriod4()
     {
         yield return new WaitForSeconds(3.5f);
         TimeManager.Instance.directionToGo = 0;
         QueueTimeChanges(true);
     }
-    IEnumerator waitForSwitch1()
+    IEnumerator waitForSwitchToBackwards()
     {
         yield return new WaitForSeconds(timeInBetweenChangingToReverse);
         goingForwardsInTime = false;
          QueueTimeChanges(false);
     }
 
-    IEnumerator waitForSwitch2()
+    IEnumerator waitForSwitchToForwards()
     {
         yield return new WaitForSeconds(timeInBetweenChangingToReverse);
         goingForwardsInTime = true;

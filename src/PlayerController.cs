@@ -168,12 +168,12 @@ public class PlayerController : MonoBehaviour
 
         Vector3 _velocity;
 
-        bool walking = false;
+        bool sprinting = false;
 
         if (InputManager.Instance.CheckKeyPressed("Sprint"))
         {
-            // walking is set while sprinting and selects the shorter 0.3 s footstep interval.
-            walking = true;
+            // sprinting selects the shorter 0.3 s footstep interval.
+            sprinting = true;
 
             // Normalized so diagonals aren't faster: forward plus right sprints at 7.5, not about
             // 10.6.
@@ -188,7 +188,7 @@ public class PlayerController : MonoBehaviour
         // canDoFootstep blocks a new step until the last step's wait ends.
         if (_velocity != Vector3.zero && canDoFootstep && isGrounded)
         {
-            if (walking)
+            if (sprinting)
             {
                 StartCoroutine(footstep(0.3f));
             }

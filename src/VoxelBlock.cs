@@ -36,7 +36,7 @@ public class VoxelBlock : MonoBehaviour {
             vbf.forceFall = forceFall;
             vbf.fallsWhenPlayerOnIt = fallsWhenPlayerOnIt;
             vbf.periodToForceFall = periodToForceFall;
-            vbf.BoxyWoxy = boxColliderToEnableAndDisable;
+            vbf.boxColliderToEnableAndDisable = boxColliderToEnableAndDisable;
         }
     }
 

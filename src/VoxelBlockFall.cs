@@ -23,7 +23,7 @@ public class VoxelBlockFall : MonoBehaviour
     bool didWeFall;
 
     public bool forceFall;
-    public BoxCollider BoxyWoxy;
+    public BoxCollider boxColliderToEnableAndDisable;
 
     bool canFallAgain = true;
 
@@ -136,7 +136,7 @@ public class VoxelBlockFall : MonoBehaviour
         Instantiate(Util.getParticlePrefab("BigBrownParticle"), gameObject.transform.position, Quaternion.Euler(-90, 0, 0));
 
         HideMeshRenderers();
-        BoxyWoxy.enabled = false;
+        boxColliderToEnableAndDisable.enabled = false;
     }
 
     void HideMeshRenderers()
@@ -217,7 +217,7 @@ public class VoxelBlockFall : MonoBehaviour
         }
         didWeFall = false;
         // Collider comes back only after the block reaches its start point.
-        BoxyWoxy.enabled = true;
+        boxColliderToEnableAndDisable.enabled = true;
     }
 
     /// <summary>
