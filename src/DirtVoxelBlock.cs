@@ -92,7 +92,7 @@ public class DirtVoxelBlock : MonoBehaviour {
 
 			// Set before spawning so a second forward event into this period won't spawn again.
 			runtimeHasFoliageSpawned = true;
-			foliage = (GameObject)Instantiate(Util.getVoxelPrefab(foliageToGet.ToString()), foliageSpawnPoint, false);
+			foliage = Instantiate(Util.getVoxelPrefab(foliageToGet.ToString()), foliageSpawnPoint, false);
 		}
 		else if(getsFoliage && TimeManager.Instance.lastPeriod == periodToGetFoliage && foliage != null && runtimeHasFoliageSpawned && timeChangeType == TimeChangeType.Backwards)
 		{

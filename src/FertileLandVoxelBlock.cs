@@ -109,7 +109,7 @@ public class FertileLandVoxelBlock : MonoBehaviour
 		
 			runtimeSeedName = seedName;
 			runtimeHasSeedSpawned = true;
-			seedGO = (GameObject)Instantiate (Util.getVoxelPrefab(seedName.ToString()), seedSpawnPoint, false);
+			seedGO = Instantiate (Util.getVoxelPrefab(seedName.ToString()), seedSpawnPoint, false);
 			seedGO.transform.SetParent(seedSpawnPoint);
 			// The flag goes on the seed itself and is kept here, where the PlayerDeath handler
 			// reads it.

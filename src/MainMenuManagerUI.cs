@@ -7,8 +7,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Random = UnityEngine.Random;
-using Scene = UnityEngine.SceneManagement.Scene;
 
 public class MainMenuManagerUI : MonoBehaviour
 {
@@ -186,7 +184,6 @@ public class MainMenuManagerUI : MonoBehaviour
         yield return new WaitForSeconds(1f);
         EventSystem.current.SetSelectedGameObject(null);
         fadingOutEscapeMenu = false;
-        yield break;
     }
 
     private IEnumerator fadingInEscapeMenuWait()
@@ -194,7 +191,6 @@ public class MainMenuManagerUI : MonoBehaviour
         fadingInEscapeMenu = true;
         yield return new WaitForSeconds(1f);
         fadingInEscapeMenu = false;
-        yield break;
     }
 
     private void SetupStuff()
@@ -407,7 +403,6 @@ public class MainMenuManagerUI : MonoBehaviour
         yield return new WaitForSeconds(time);
         if (inMainMenu)
             MainMenuTimeManager.Instance.ContinueChangingTime();
-        yield break;
     }
 
     /// <summary>
@@ -423,7 +418,6 @@ public class MainMenuManagerUI : MonoBehaviour
             blurMat.SetFloat("_Size", newSize);
             yield return null;
         }
-        yield break;
     }
 
     public void ResetOptionsButtonBackgroundSelectedThingy()
@@ -576,27 +570,18 @@ public class MainMenuManagerUI : MonoBehaviour
         optionsBackgroundColours[0].color = new Color(optionsBackgroundColours[0].color.r, optionsBackgroundColours[0].color.g, optionsBackgroundColours[0].color.b, 0.08f);
         resetToDefaultButton.SetActive(false);
         currentMenu = OptionsMenus.Video;
-        TMP_Dropdown tmp_Dropdown = resolutionDropdown;
-        tmp_Dropdown.gameObject.SetActive(false);
-        tmp_Dropdown.ClearOptions();
-        List<TMP_Dropdown.OptionData> list = new List<TMP_Dropdown.OptionData>();
-        int num = 0;
-        int value = 0;
+        resolutionDropdown.gameObject.SetActive(false);
+        resolutionDropdown.ClearOptions();
+        List<TMP_Dropdown.OptionData> options = new List<TMP_Dropdown.OptionData>();
+        int index = 0;
+        int currentResolutionIndex = 0;
         foreach (Resolution resolution in Screen.resolutions)
         {
             Debug.Log("Detecting Possible Resolution: " + resolution.width + "X" + resolution.height + "@" + resolution.refreshRate + "Mhz");
-            TMP_Dropdown.OptionData optionData = new TMP_Dropdown.OptionData(string.Concat(new object[]
-            {
-                resolution.width,
-                "X",
-                resolution.height,
-                "@",
-                resolution.refreshRate,
-                "Mhz"
-            }));
-            list.Add(optionData);
+            options.Add(new TMP_Dropdown.OptionData(resolution.width + "X" + resolution.height + "@" + resolution.refreshRate + "Mhz"));
             // The dropdown is preselected only on an exact width, height and refresh rate match;
-            // if none matches, value stays 0 and the first listed resolution is shown.
+            // if none matches, currentResolutionIndex stays 0 and the first listed resolution is
+            // shown.
             if (Screen.currentResolution.height == resolution.height)
             {
                 if (Screen.currentResolution.width == resolution.width)
@@ -604,8 +589,8 @@ public class MainMenuManagerUI : MonoBehaviour
                     if (Screen.currentResolution.refreshRate == resolution.refreshRate)
                     {
                         Debug.Log("Setting value of dropdown for resolution to be current resolution");
-                        Debug.Log(resolution.width + "X" + resolution.height + "@" + resolution.refreshRate + "Mhz, VALUE:" + num);
-                        value = num;
+                        Debug.Log(resolution.width + "X" + resolution.height + "@" + resolution.refreshRate + "Mhz, VALUE:" + index);
+                        currentResolutionIndex = index;
                     }
                 }
             }
@@ -613,11 +598,11 @@ public class MainMenuManagerUI : MonoBehaviour
             // again; only the first block lines up with the dropdown index, which is still correct
             // because ResolutionDropdownChanged indexes from the front.
             possibleResolutions.Add(resolution);
-            num++;
+            index++;
         }
-        tmp_Dropdown.AddOptions(list);
-        tmp_Dropdown.value = value;
-        tmp_Dropdown.gameObject.SetActive(true);
+        resolutionDropdown.AddOptions(options);
+        resolutionDropdown.value = currentResolutionIndex;
+        resolutionDropdown.gameObject.SetActive(true);
         // Maps the MSAA sample count to the dropdown index: 0→0, 2→1, 4→2, 8→3. Any other count
         // leaves the dropdown where it was.
         int antiAliasing = QualitySettings.antiAliasing;
@@ -650,8 +635,7 @@ public class MainMenuManagerUI : MonoBehaviour
         fullscreenDropdown.value = (int)Screen.fullScreenMode;
         fullscreenDropdown.gameObject.SetActive(true);
         tempVideoSettings.needConfirmation = false;
-        int num2 = (int)QualitySettings.shadowResolution;
-        shadowDropdown.value = num2;
+        shadowDropdown.value = (int)QualitySettings.shadowResolution;
         // The vsync and texture dropdowns only have three entries, so the engine values are
         // clamped to 0..2 before being shown.
         vsyncDropdown.value = Mathf.Clamp(QualitySettings.vSyncCount, 0, 2);
@@ -740,7 +724,6 @@ public class MainMenuManagerUI : MonoBehaviour
 
     public void FullscreenDropdownChanged(int id)
     {
-        FullScreenMode fullscreenMode = (FullScreenMode)id;
         tempVideoSettings.fullscreenMode = id;
         if (tempVideoSettings.fullscreenMode != originalVideoSettings.fullscreenMode)
         {
@@ -758,8 +741,7 @@ public class MainMenuManagerUI : MonoBehaviour
 
         Screen.SetResolution(optionsToSet.res.width, optionsToSet.res.height, (FullScreenMode)optionsToSet.fullscreenMode, optionsToSet.res.refreshRate);
         QualitySettings.antiAliasing = optionsToSet.AntiAliasing;
-        ShadowResolution shadowResolution = (ShadowResolution)optionsToSet.shadowQuality;
-        QualitySettings.shadowResolution = shadowResolution;
+        QualitySettings.shadowResolution = (ShadowResolution)optionsToSet.shadowQuality;
         QualitySettings.vSyncCount = optionsToSet.vSyncCount;
         QualitySettings.masterTextureLimit = optionsToSet.textureQuality;
         QualitySettings.anisotropicFiltering = (AnisotropicFiltering) optionsToSet.anistropicFilteringQuality;
@@ -805,7 +787,6 @@ public class MainMenuManagerUI : MonoBehaviour
         {
             confirmationBoxCoroutine = StartCoroutine(confirmationBoxForVideo(secondsLeft - 1));
         }
-        yield break;
     }
 
     public void SelectAudioOptions()
@@ -884,7 +865,7 @@ public class MainMenuManagerUI : MonoBehaviour
         optionsBackgroundColours[2].color = new Color(optionsBackgroundColours[2].color.r, optionsBackgroundColours[2].color.g, optionsBackgroundColours[2].color.b, 0.08f);
         resetToDefaultButton.SetActive(true);
         currentMenu = OptionsMenus.Controls;
-        this.RegisterControls(resetToDefaultJusthappened);
+        RegisterControls(resetToDefaultJusthappened);
     }
 
     public event MouseSensitivityUpdatedAction MouseSensitivityUpdated;
@@ -895,10 +876,9 @@ public class MainMenuManagerUI : MonoBehaviour
     /// </summary>
     private void RegisterControls(bool resetToDefaultJusthappened)
     {
-        GameObject parentObject = this.KeybindListParent;
-        Util.DeleteChildGameObject(parentObject, "KeybindInfoPanel");
-        Util.DeleteChildGameObject(parentObject, "KeybindHeading");
-        Instantiate(Util.getUIPrefab("FirstKeybindHeading"), parentObject.transform);
+        Util.DeleteChildGameObject(KeybindListParent, "KeybindInfoPanel");
+        Util.DeleteChildGameObject(KeybindListParent, "KeybindHeading");
+        Instantiate(Util.getUIPrefab("FirstKeybindHeading"), KeybindListParent.transform);
 
         KeybindInfoList list = InputManager.Instance.runtimeKeyBindInfoList;
 
@@ -913,7 +893,7 @@ public class MainMenuManagerUI : MonoBehaviour
         List<KeybindInfo> tempList = new List<KeybindInfo>();
         foreach (KeybindInfo keyInfo in list.keybindings)
         {
-            GameObject Panel = Instantiate(Util.getUIPrefab("KeybindInfoPanel"), parentObject.transform);
+            GameObject Panel = Instantiate(Util.getUIPrefab("KeybindInfoPanel"), KeybindListParent.transform);
 
             TextMeshProUGUI keybindNameText = null;
             TextMeshProUGUI keybindPrimaryKeyText = null;
@@ -1204,13 +1184,12 @@ public class MainMenuManagerUI : MonoBehaviour
         tempControlSettings.mouseFOV = 60f;
         tempControlSettings.mouseSensitivity = 5f;
         SetControlOptions(tempControlSettings);
-        KeybindInfoList info = InputManager.Instance.runtimeKeyBindInfoList;
         // Defaults are written straight into the live list; SelectControlOptions(true) then
         // redraws the rows without replacing the cancel snapshot.
-        foreach (KeybindInfo info2 in info.keybindings)
+        foreach (KeybindInfo keyInfo in InputManager.Instance.runtimeKeyBindInfoList.keybindings)
         {
-            info2.keyAltCurrent = info2.keyAltDefault;
-            info2.keyMainCurrent = info2.keyMainDefault;
+            keyInfo.keyAltCurrent = keyInfo.keyAltDefault;
+            keyInfo.keyMainCurrent = keyInfo.keyMainDefault;
         }
         SelectControlOptions(true);
     }
@@ -1256,7 +1235,6 @@ public class MainMenuManagerUI : MonoBehaviour
         yield return new WaitForSeconds(2f);
         LevelSelectPanel.GetComponent<Animator>().SetTrigger("Appear");
         LevelSelectPanel.SetActive(true);
-        yield break;
     }
 
     public Camera getCurrentCamera()
@@ -1313,7 +1291,6 @@ public class MainMenuManagerUI : MonoBehaviour
             }
             yield return null;
         }
-        yield break;
     }
 
     public void OptionsButtonPressed()
@@ -1471,8 +1448,6 @@ public class MainMenuManagerUI : MonoBehaviour
 
         if(inMainMenu)
         MainMenuTimeManager.Instance.ContinueChangingTime();
-
-        yield break;
     }
     
     public float _Time = 7f;

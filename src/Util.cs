@@ -24,8 +24,7 @@ public class Util : MonoBehaviour
     public static KeyCode StringToKeycode(string strKeycode)
     {
         //due to the way the KeyCodes are written in Unity we can simply cast the string to a KeyCode type:
-        System.Enum keyEnum = (KeyCode)System.Enum.Parse(typeof(KeyCode), strKeycode);
-        return (KeyCode)keyEnum;
+        return (KeyCode)System.Enum.Parse(typeof(KeyCode), strKeycode);
     }
 
     public static float getMusicVolume(){

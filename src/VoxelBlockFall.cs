@@ -39,7 +39,7 @@ public class VoxelBlockFall : MonoBehaviour
         TimeManager.Instance.TimeChanging += TimePeriodChanging;
         if (LevelSpawner.Instance != null)
         {
-            LevelSpawner.Instance.PlayerDeath += new LevelSpawner.PlayerDiedAction(ResetBlocks);
+            LevelSpawner.Instance.PlayerDeath += ResetBlocks;
         }
     }
 
@@ -57,7 +57,7 @@ public class VoxelBlockFall : MonoBehaviour
         TimeManager.Instance.TimeChanging -= TimePeriodChanging;
         if (LevelSpawner.Instance != null)
         {
-            LevelSpawner.Instance.PlayerDeath -= new LevelSpawner.PlayerDiedAction(ResetBlocks);
+            LevelSpawner.Instance.PlayerDeath -= ResetBlocks;
         }
     }
 
